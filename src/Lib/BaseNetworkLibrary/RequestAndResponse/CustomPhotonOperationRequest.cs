@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Obravel.ByteParser.Types;
+using Obravel.Protocol.RequestAndResponse;
+
+namespace Obravel.Protocol.Photon.RequestAndResponse
+{
+    public class CustomPhotonOperationRequest : CustomPhotonOperation, IOperationRequest
+    {
+        // parameterless constructor needed for deserialization
+        public CustomPhotonOperationRequest()
+        {
+        }
+
+        public CustomPhotonOperationRequest(byte operationCode) : base(operationCode)
+        {
+        }
+
+        public CustomPhotonOperationRequest(byte operationCode, IBaseRequest dataContract) : base(operationCode)
+        {
+            SetParameters(dataContract);
+        }
+
+        public CustomPhotonOperationRequest(byte operationCode, Dictionary<byte, byte[]> parameters)
+            : base(operationCode, parameters)
+        {
+        }
+
+        public CustomPhotonOperationRequest(byte operationCode, Dictionary<byte, object> parameters) : base(operationCode
+            , parameters)
+        {
+        }
+
+        public void SetParameters<T>(T dataContract) where T: IBaseRequest
+        {
+            AddToParameters(dataContract, 1);
+        }
+
+        //Changed properties
+        public void AddToParameters<T>(T dataContract) where T : IBaseDTO
+        {
+            AddToParameters(dataContract, 0);
+        }
+
+        public T GetResponseFromParameters<T>() where T : IBaseRequest
+        {
+            return GetFromParameters<T>(1);
+        }
+
+        //Changed properties
+        public T GetChangedFromParameters<T>() where T : IBaseDTO
+        {
+            return GetFromParameters<T>(0);
+        }
+
+        public override string ToString()
+        {
+            var parametersCount = Parameters != null ? Parameters.Count : 0;
+
+            return $"[OperationCode={OperationCode}, Parameters={parametersCount}]";
+        }
+    }
+}
