@@ -5,9 +5,6 @@ using Obravel.ByteParser.DataTypes;
 using Obravel.ByteParser.Types;
 using Obravel.Protocol.BaseNetwork;
 using Obravel.Protocol.CustomOperations;
-using Obravel.Protocol.CustomOperations.Operations;
-using Obravel.Protocol.CustomTypes;
-using Obravel.Protocol.Exception;
 using Obravel.Protocol.Photon.RequestAndResponse;
 using Obravel.Protocol.RequestAndResponse;
 
