@@ -22,6 +22,9 @@ namespace Obravel.Protocol.Photon.Operations
 
         public abstract bool IsAllow(int server);
 
+        private long _requestCount;
+        private long _requestTimeTotal;
+
         protected void InitCounters(string operationName)
         {
             TimeAvgCounter = new CustomNumericCounter(operationName);
@@ -30,7 +33,8 @@ namespace Obravel.Protocol.Photon.Operations
         
         protected void UpdateCounters(System.DateTime startOperationTime)
         {
-            TimeAvgCounter.RawValue = (long) (System.DateTime.UtcNow - startOperationTime).TotalMilliseconds;
+            TimeAvgCounter.RawValue = System.Threading.Interlocked.Add(ref _requestTimeTotal,
+                (long) (System.DateTime.UtcNow - startOperationTime).TotalMilliseconds) / System.Threading.Interlocked.Increment(ref _requestCount);
             CountPerSecCounter.Increment();
         }
 
