@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Obravel.ByteParser.Types;
+using Obravel.Protocol.Photon.Helpers;
 using Obravel.Protocol.RequestAndResponse;
 
 namespace Obravel.Protocol.Photon.RequestAndResponse
@@ -38,24 +39,24 @@ namespace Obravel.Protocol.Photon.RequestAndResponse
 
         public void SetParameters<T>(T dataContract) where T : IBaseResponse
         {
-            AddToParameters(dataContract, 1);
+            AddToParameters(dataContract, Constants.ResponseParamKey);
         }
 
         //Changed properties
         public void AddToParameters<T>(T dataContract) where T : IBaseDTO
         {
-            AddToParameters(dataContract, 0);
+            AddToParameters(dataContract, Constants.ChangedPropertiesDTOParamKey);
         }
 
         public T GetResponseFromParameters<T>() where T : IBaseResponse
         {
-            return GetFromParameters<T>(1);
+            return GetFromParameters<T>(Constants.ResponseParamKey);
         }
 
         //Changed properties
         public T GetChangedFromParameters<T>() where T : IBaseDTO
         {
-            return GetFromParameters<T>(0);
+            return GetFromParameters<T>(Constants.ChangedPropertiesDTOParamKey);
         }
     }
 }
