@@ -45,8 +45,8 @@ namespace Obravel.Protocol.Photon.Example
         protected override JoinError ErrorCodeType => JoinError.EmptyName;
         protected override GameServer ServerType => GameServer.Game;
         protected override byte CodeTypeToByte(BaseOperationCode codeType) => (byte) codeType;
-        protected override short ErrorCodeTypeToShort(JoinError codeType) => (short) codeType;
-        protected override int ServerTypeToInt(GameServer codeType) => (int) codeType;
+        protected override short ErrorCodeTypeToShort(JoinError errorCodeType) => (short) errorCodeType;
+        protected override int ServerTypeToInt(GameServer serverType) => (int) serverType;
 
         private JoinResponse Join(JoinRequest request, IPeer peer, out PlayersChanged changed)
         {

@@ -40,8 +40,8 @@ namespace Obravel.Protocol.Photon.Tests
         protected override JoinError ErrorCodeType => JoinError.BadName;
         protected override Servers ServerType => Servers.Game;
         protected override byte CodeTypeToByte(BaseOperationCode codeType) => (byte) codeType;
-        protected override short ErrorCodeTypeToShort(JoinError codeType) => (short) codeType;
-        protected override int ServerTypeToInt(Servers codeType) => (int) codeType;
+        protected override short ErrorCodeTypeToShort(JoinError errorCodeType) => (short) errorCodeType;
+        protected override int ServerTypeToInt(Servers serverType) => (int) serverType;
     }
 
     // On the 5-parameter base, which leaves the server to the application

@@ -73,8 +73,8 @@ namespace Obravel.Protocol.Photon.Operations
         protected abstract T3 ServerType { get; }
 
         protected abstract byte CodeTypeToByte(T1 codeType);
-        protected abstract short ErrorCodeTypeToShort(T2 codeType);
-        protected abstract int ServerTypeToInt(T3 codeType);
+        protected abstract short ErrorCodeTypeToShort(T2 errorCodeType);
+        protected abstract int ServerTypeToInt(T3 serverType);
 
         public override byte Code => _code;
 
