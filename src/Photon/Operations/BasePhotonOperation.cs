@@ -72,9 +72,9 @@ namespace Obravel.Protocol.Photon.Operations
 
         protected override IBaseResponse RequestHandler(IBaseRequest request, IPeer peer, out IBaseDTO changePropertiesDTO)
         {
-            TR1 DTO;
-            TR response = OnRequestHandler((T)request, peer, out DTO);
-            changePropertiesDTO = DTO;
+            TR1 changePropertiesDTODerived;
+            TR response = OnRequestHandler((T)request, peer, out changePropertiesDTODerived);
+            changePropertiesDTO = changePropertiesDTODerived;
             return response;
         }
 
